@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 
 namespace MultiThreadedSearch {
   //This class describes the builder object that is created for each individual thread.
@@ -7,6 +8,34 @@ namespace MultiThreadedSearch {
   //to read in, the beginning of that range is called the lowerBound_line and the end is
   //called upperBound_line. The class requires the filepath.
   class Program {
+    //The entry point splits the lines of big.txt into one range for each of the worker
+    //threads, starts the threads and waits for them all.
+    static void Main() {
+      int threadCount = 4;
+      int lineCount = File.ReadAllLines("big.txt").Length;
+      Thread[] threads = new Thread[threadCount];
+      for (int t = 0; t < threadCount; t++) {
+        // The range holds lines first to last, counted from 1, and may be empty; the bounds sit
+        // just outside it because checkBounds excludes both ends.
+        int first = lineCount * t / threadCount + 1;
+        int last = lineCount * (t + 1) / threadCount;
+        ThreadReader reader = new ThreadReader("big.txt", first);
+        reader.lowerBound_line = first - 1;
+        reader.upperBound_line = last + 1;
+        reader.lineNumber = first - 1;
+        threads[t] = new Thread(() => {
+          string line;
+          while ((line = reader.GetFileStream()) != null && !reader.checkBounds()) {
+            Console.WriteLine(reader.getLineNumber() + ": " + line);
+          }
+        });
+        threads[t].Start();
+      }
+      foreach (Thread thread in threads) {
+        thread.Join();
+      }
+    }
+
     class ThreadReader {
       //Since each thread has a range of bytes it will preform the operations on
       //data must be output with respect to these bounds
@@ -21,6 +50,12 @@ namespace MultiThreadedSearch {
       //errors and is good programing practice.
       public int startIndex { get; }
       protected string filepath { get; }
+
+      //The constructor sets the filepath and the starting index, which stay fixed afterwards.
+      public ThreadReader(string filepath, int startIndex) {
+        this.filepath = filepath;
+        this.startIndex = startIndex;
+      }
 
       //The intention of the lowerIncrement function is to increase the lower bound
       //in the case of equations that wrap across the bounds.
@@ -79,8 +114,7 @@ namespace MultiThreadedSearch {
       //it should be called to access and increase the lineNumber. It is performed in this way
       //to avoid deadlock
       public string GetFileStream() {
-        // The path is fixed here, so the filepath property has no effect on which file is read.
-        string chosenPath = "big.txt";
+        string chosenPath = filepath;
         lock(this) {
             using (StreamReader SReader = new StreamReader(chosenPath)) {
           SReader.DiscardBufferedData();
