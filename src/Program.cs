@@ -114,9 +114,8 @@ namespace MultiThreadedSearch {
       //it should be called to access and increase the lineNumber. It is performed in this way
       //to avoid deadlock
       public string GetFileStream() {
-        string chosenPath = filepath;
         lock(this) {
-            using (StreamReader SReader = new StreamReader(chosenPath)) {
+            using (StreamReader SReader = new StreamReader(filepath)) {
           SReader.DiscardBufferedData();
           // Each call opens a new reader at the file's start and skips lineNumber lines, so
           // fetching line n costs n reads and a full pass over a file is quadratic.
